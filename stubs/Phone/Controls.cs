@@ -12,10 +12,9 @@ namespace System.Windows.Controls
     public class Control : FrameworkElement
     {
         // Gives the control focus, as the phone does once it shows a page.
-        public Boolean Focus()
+        public void Focus()
         {
             OnGotFocus(new RoutedEventArgs());
-            return true;
         }
 
         protected internal virtual void OnGotFocus(RoutedEventArgs e)

@@ -58,7 +58,7 @@ namespace System.Windows.Navigation
         }
 
         // "/Assembly;component/path.xaml?query": the page left stays in the back stack.
-        public Boolean Navigate(Uri source)
+        public void Navigate(Uri source)
         {
             String[] parts = source.OriginalString.Split('?', 2);
             PhoneApplicationPage page = (PhoneApplicationPage)Application.CreatePage(parts[0]);
@@ -78,7 +78,6 @@ namespace System.Windows.Navigation
                 }
                 page.OnNavigatedTo(new NavigationEventArgs());
             }
-            return true;
         }
 
         // Unless the page cancels it, goes back to the previous page, or ends the app when there is none.

@@ -31,7 +31,7 @@ namespace System.Windows
         // The OK/Cancel form takes its answer from the next line of standard input: "ok" is OK.
         public static MessageBoxResult Show(String messageBoxText, String caption, MessageBoxButton button)
         {
-            Console.WriteLine("MessageBox: " + caption + " " + messageBoxText);
+            Console.WriteLine("MessageBox: " + (caption + " " + messageBoxText).Trim());
             if (MessageBoxButton.OK == button) return MessageBoxResult.OK;
             Console.WriteLine("[ok] [cancel]");
             return "ok" == Console.ReadLine()?.Trim() ? MessageBoxResult.OK : MessageBoxResult.Cancel;
