@@ -39,8 +39,9 @@ namespace LorsaRex.Views
                     this.DataContext = gGroup;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageArea.Text = "Fetching the items failed: " + ex.Message;
             }
         }
 

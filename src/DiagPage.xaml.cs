@@ -116,6 +116,7 @@ namespace LorsaRex.Views
             }
             catch (Exception)
             {
+                MessageArea.Text = "System reset failed. Please reboot device manually.";
             }
 
         }
@@ -141,7 +142,7 @@ namespace LorsaRex.Views
         private async void RefreshItems()
         {
             // Runs as async void, so the caller continues before loading ends, and any exception
-            // from the bridge is caught and dropped without updating the page.
+            // from the bridge is caught and shown in place of the mode.
             try
             {
                 ftdBridge = LorsaRexCellularBridge.GetInstance();
@@ -155,8 +156,9 @@ namespace LorsaRex.Views
                     UpdatePage();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageArea.Text = "Reading the USB mode failed: " + ex.Message;
             }
         }
 

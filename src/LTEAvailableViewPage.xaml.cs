@@ -33,8 +33,8 @@ namespace LorsaRex.Views
         }
 
         /// <summary>
-        /// Runs as async void and drops any exception, so a failed query leaves the previous
-        /// DataContext in place.
+        /// Runs as async void and shows any exception in a message box, so a failed query leaves
+        /// the previous DataContext in place.
         /// </summary>
         private async void UpdatePageContent(Int32 groupid)
         {
@@ -50,8 +50,9 @@ namespace LorsaRex.Views
                     UpdateDataContext(group);
                 }
             }
-            catch (Exception) 
+            catch (Exception ex) 
             {
+                MessageBox.Show("Fetching LTE records failed: " + ex.Message);
             }
         }
 

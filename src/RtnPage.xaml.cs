@@ -53,8 +53,8 @@ namespace LorsaRex.Views
         // Load data for the ViewModel Items
         private async void RefreshItems()
         {
-            // Any exception here, including one from Trigger_RTN, is caught and dropped, so the
-            // page stays up with no message.
+            // Any exception here, including one from Trigger_RTN, is caught and shown as a failed
+            // reset.
             try
             {
                 ftdBridge = LorsaRexCellularBridge.GetInstance();
@@ -65,6 +65,7 @@ namespace LorsaRex.Views
             }
             catch (Exception)
             {
+                MessageArea.Text = "Phone reset failed. Please reset device manually.";
             }
         }
 

@@ -118,6 +118,8 @@ namespace CyreLia.Tests
             Assert.Contains("Engine returned unknown USB mode", Run("", Views + "DiagPage.xaml"));
             File.Delete(gEngine);
             Assert.Contains("System reset failed. Please reboot device manually.", Run("", "tap Default", "tap Set"));
+            File.WriteAllText(gEngine, "50\tUSB Configuration\tx\tUSB Mode\tRetailConfig\n");
+            Assert.Contains("System reset failed. Please reboot device manually.", Run("", "tap Set"));
         }
 
         [Fact]
