@@ -1,5 +1,5 @@
 // Drives the pages with the launcher stand-in's own commands (without the focus that freezes
-// ResetWaitPage), one test a job of the plan, then the error paths; each on a copy of engine.txt.
+// ResetWaitPage), one test a job, then the error paths; each on a copy of engine.txt.
 using System;
 using System.IO;
 using System.Windows;
@@ -55,7 +55,7 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J1_ReadPageListsTheGroupsOfItsKind()
+        public void ReadPageListsTheGroupsOfItsKind()
         {
             Assert.EndsWith("=True\n  0. Data Connection\n  1. Data LTE Cells\n  2. Data Throttling\n", Run("", Views + "ReadPage.xaml?group=data&editable=True"));
             Assert.EndsWith("=False\n  0. Debug Logging\n  1. Debug Protocol Trace\n  2. Debug Crash Dump\n", Run("", Views + "ReadPage.xaml?group=debug&editable=False"));
@@ -63,14 +63,14 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J1_FailedFetchShowsTheStatus()
+        public void FailedFetchShowsTheStatus()
         {
             File.Delete(gEngine);
             Assert.Contains("Fetching Groups failed: 80070002", Run("", Views + "ReadPage.xaml?group=data&editable=True"));
         }
 
         [Fact]
-        public void J1_BackOnReadPageClosesTheBridgeAndEndsTheApp()
+        public void BackOnReadPageClosesTheBridgeAndEndsTheApp()
         {
             Run("", Views + "ReadPage.xaml?group=data&editable=True");
             LorsaRexCellularBridge bridge = LorsaRexCellularBridge.GetInstance();
@@ -80,14 +80,14 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J2_TappingAGroupOpensItsItemsAndBackReturns()
+        public void TappingAGroupOpensItsItemsAndBackReturns()
         {
             Assert.EndsWith("DetailsPage.xaml?id=23&editable=True\n  0. Scan Enabled\n  1. LTE Available\nValueBox: <>\n[Set]\n", Run("", Views + "ReadPage.xaml?group=data&editable=True", "pick 1"));
             Assert.EndsWith("=True\n  0. Data Connection\n  1. Data LTE Cells\n  2. Data Throttling\n", Run("", "back"));
         }
 
         [Fact]
-        public void J3_SetValueReachesTheEngineOnlyWhenEditable()
+        public void SetValueReachesTheEngineOnlyWhenEditable()
         {
             Assert.EndsWith("Roaming Allowed\n0\n", Run("", Views + "ReadPage.xaml?group=data&editable=False", "pick 0", "pick 1"));
             Assert.EndsWith("  1. Roaming Allowed\n1\nValueBox: <1>\n[Set]\n", Run("", "back", Views + "ReadPage.xaml?group=data&editable=True", "pick 0", "pick 1", "type ValueBox 1", "tap Set"));
@@ -95,7 +95,7 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J3_FailedSetShowsTheStatus()
+        public void FailedSetShowsTheStatus()
         {
             Run("", Views + "DetailsPage.xaml?id=20&editable=True", "pick 0");
             File.Delete(gEngine);
@@ -103,7 +103,7 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J4_DiagPageShowsAndSetsTheUsbMode()
+        public void DiagPageShowsAndSetsTheUsbMode()
         {
             Assert.Contains("(*) Default\n( ) Serial\n", Run("", Views + "DiagPage.xaml"));
             Run("", "tap Serial", "tap Set");
@@ -112,7 +112,7 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J4_DiagPageFlagsAnUnknownModeAndAFailedSet()
+        public void DiagPageFlagsAnUnknownModeAndAFailedSet()
         {
             File.WriteAllText(gEngine, "50\tUSB Configuration\t1\tUSB Mode\tMtpConfig\n");
             Assert.Contains("Engine returned unknown USB mode", Run("", Views + "DiagPage.xaml"));
@@ -123,7 +123,7 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J5_RtnPageResetsOnlyWhenConfirmed()
+        public void RtnPageResetsOnlyWhenConfirmed()
         {
             Assert.Contains("Phone will reboot and reset.", Run("ok\n", Views + "RtnPage.xaml"));
             Assert.False(gEnded);
@@ -132,7 +132,7 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J5_FailedResetShowsAMessage()
+        public void FailedResetShowsAMessage()
         {
             LorsaRexCellularBridge bridge = LorsaRexCellularBridge.GetInstance();
             bridge.GetItemsAsync(bridge.GroupFromId(60), false);
@@ -141,7 +141,7 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J6_ResetWaitPageShowsItsActionAndIgnoresBack()
+        public void ResetWaitPageShowsItsActionAndIgnoresBack()
         {
             Assert.EndsWith("Phone shutdown is in progress...\n Phone will reboot and reset.\n", Run("", Views + "ResetWaitPage.xaml?action=rtn"));
             Assert.EndsWith("?action=SCRTN\nPhone shutdown is in progress...\n Your device will reboot.\n", Run("", Views + "ResetWaitPage.xaml?action=SCRTN", "back"));
@@ -149,7 +149,7 @@ namespace CyreLia.Tests
         }
 
         [Fact]
-        public void J7_LteRecordsOfFourFieldsAreListed()
+        public void LteRecordsOfFourFieldsAreListed()
         {
             Assert.EndsWith("=23\n  0. 1300, 3, 20, -95\n  1. 6300, 20, 10, -101\n", Run("", Views + "LTEAvailableViewPage.xaml?groupid=23"));
         }
