@@ -82,12 +82,12 @@ namespace LorsaRex.Views
             if (null == gGroup || null == gGroup.Items) return;
             // If neither button is checked, the item keeps the value read from the engine and is
             // still sent below.
-            if (RB_default.IsChecked.GetValueOrDefault() && RB_default.IsChecked.HasValue)
+            if (RB_default.IsChecked == true)
             {
                 usbMode = (Int32)UsbMode.USB_MODE_DEFAULT;
                 gGroup.Items[0].Value = "RetailConfig";
             }
-            else if (RB_serial.IsChecked.GetValueOrDefault() && RB_serial.IsChecked.HasValue)
+            else if (RB_serial.IsChecked == true)
             {
                 usbMode = (Int32)UsbMode.USB_MODE_SERIAL;
                 gGroup.Items[0].Value = "SerialCompositeConfig";
